@@ -53,6 +53,7 @@ namespace taldaLio
 
             
 
+            options = new ZWOptions();
             options.Create(configFolder, dataFolder, string.Empty); 
             options.AddOptionInt("SaveLogLevel", 1);
             options.Lock();
@@ -202,6 +203,8 @@ namespace taldaLio
             {
                 if (disposing)
                 {
+                    if (manager != null)
+                        Close();
                 }
 
                 disposedValue = true;

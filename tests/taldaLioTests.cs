@@ -110,7 +110,7 @@ namespace taldaLio.Tests
         }
 
         [Fact]
-        public void Close_ClearsNodes_LogsAnErrorWithoutThrowing()
+        public void Close_ClearsNodes_LogsAnErrorWithoutThrowing_AndOpenWorksAgain()
         {
             taldaLio z = Opened(new taldaLio());
             z.Close();
@@ -122,6 +122,26 @@ namespace taldaLio.Tests
 
             z.Close();
             Assert.StartsWith("ERROR: ", z.log[z.log.Count - 1].Split(" - ", 2)[1]);
+
+            Opened(z);
+            Assert.True(z.initialized);
+            Assert.Equal(5, z.nodes.Count);
+        }
+
+        [Fact]
+        public void Dispose_ReleasesWhatOpenHolds()
+        {
+            taldaLio z = new taldaLio();
+            using (z)
+                Opened(z);
+
+            Assert.Empty(z.nodes);
+            Assert.False(z.initialized);
+            Assert.Null(z.manager);
+
+            taldaLio never = new taldaLio();
+            never.Dispose();
+            Assert.Empty(never.log);
         }
     }
 }
