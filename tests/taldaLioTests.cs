@@ -10,6 +10,7 @@ namespace taldaLio.Tests
     public class taldaLioTests
     {
         private string tempFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()) + Path.DirectorySeparatorChar;
+        private string openFolder => tempFolder + "zw" + Path.DirectorySeparatorChar;
 
         // Writes a controller file with one home id, two nodes and three switches; returns its port.
         private string Controller()
@@ -22,7 +23,7 @@ namespace taldaLio.Tests
 
         private taldaLio Opened(taldaLio z)
         {
-            z.Open(tempFolder + "zw" + Path.DirectorySeparatorChar, Controller());
+            z.Open(openFolder, Controller());
             return z;
         }
 
@@ -36,19 +37,19 @@ namespace taldaLio.Tests
         [Fact]
         public void Open_CollectsNodesAndValues_RemovesOldTempFolder_AndLogsEachStep()
         {
-            string old = tempFolder + "zw" + Path.DirectorySeparatorChar + "stale";
+            string old = openFolder + "stale";
             Directory.CreateDirectory(old);
 
             taldaLio z = Opened(new taldaLio());
 
             Assert.True(z.initialized);
             Assert.False(Directory.Exists(old));
-            Assert.True(Directory.Exists(tempFolder + "zw" + Path.DirectorySeparatorChar + "data"));
+            Assert.True(Directory.Exists(openFolder + "data"));
             Assert.Equal(new byte[] { 3, 3, 3, 7, 7 }, z.nodes.ConvertAll(n => n.NodeID));
             Assert.Equal(new string[] { null, "Lamp", "Fan heater", null, "Porch" }, z.nodes.ConvertAll(n => n.Label));
             Assert.All(z.nodes, n => Assert.Equal(0xABCDEFu, n.HomeID));
             Assert.All(z.nodes, n => Assert.Equal(n.ZWaveValueID.GetId().ToString(), n.searchKey));
-            Assert.Contains(z.log, l => l.EndsWith("Removed temp folder: " + tempFolder + "zw" + Path.DirectorySeparatorChar));
+            Assert.Contains(z.log, l => l.EndsWith("Removed temp folder: " + openFolder));
             Assert.Contains(z.log, l => l.EndsWith("Label: Fan heater"));
             Assert.All(z.log, l => Assert.Matches(new Regex(@"^\d\d/\d\d/\d{4} \d+:\d\d:\d\d - "), l));
         }
